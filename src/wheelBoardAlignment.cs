@@ -1,0 +1,20 @@
+using UnityEngine;
+
+public class wheelBoardAlignment : MonoBehaviour
+{
+
+    public WheelCollider CorrespondingCollider;
+    private float RotationValue;
+    int wheelRotation = 0;
+
+
+    void FixedUpdate()
+    {
+        RaycastHit wheelHit = new RaycastHit();
+        Vector3 ColliderCenterPoint = CorrespondingCollider.transform.TransformPoint(CorrespondingCollider.center);
+        // Only rotation and steer angle are copied. RotationValue is never advanced here, so the
+        // mesh does not spin.
+        transform.rotation = CorrespondingCollider.transform.rotation * Quaternion.Euler(RotationValue, CorrespondingCollider.steerAngle, wheelRotation);
+    }
+
+}
