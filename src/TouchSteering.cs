@@ -97,6 +97,8 @@ public class TouchSteering : MonoBehaviour
                         {
                             angleSum = angleSum + ((360 + (tempAngle - previousAngle))*steeringSpeed);
                         }
+                        else
+                            angleSum = angleSum + ((tempAngle - previousAngle - 360)*steeringSpeed);
                     }
                     else
                     {
