@@ -124,7 +124,7 @@ public static class Program
         // The steering wheel sits on screen at (200, 200) with a radius of 150.
         GameObject wheelCamera = Make("wheelCamera");
         GameObject wheel = Make("steeringWheel");
-        wheel.transform.position = new Vector3(200, 200, 10);
+        wheel.transform.position = new Vector3(200, 200, 200);
         wheel.AddComponent<SphereCollider>().radius = 150;
         TouchSteering steering = wheel.AddComponent<TouchSteering>();
         steering.camToUse = wheelCamera.AddComponent<Camera>();

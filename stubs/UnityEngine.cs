@@ -44,7 +44,6 @@ namespace UnityEngine
         public static bool operator !=(Quaternion a, Quaternion b) => !(a == b);
         public override bool Equals(object other) => other is Quaternion b && this == b;
         public override int GetHashCode() => 0;
-        public override string ToString() => q.ToString();
     }
 
     public static class Mathf
