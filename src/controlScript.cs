@@ -152,7 +152,8 @@ public class controlScript : MonoBehaviour
 
         AudioListener.pause = false;
         // waitTime turns a time scale of 0 back to 1. It does nothing if another waitTime is still
-        // running.
+        // running; a pause still waiting on its animation then finds the sound back on and leaves
+        // the time running.
         StartCoroutine(waitTime(0, false, false));
         hudHolder.GetComponent<Animation>().Play("pauseDownAnimation");
         foreach (GameObject btn in controlBtns)
@@ -255,7 +256,8 @@ public class controlScript : MonoBehaviour
 
     /// <summary>
     /// Only one runs at a time, and a call made while another is waiting is dropped. After the
-    /// delay, a time scale of 0 becomes 1. Otherwise it becomes 0 unless the level failed.
+    /// delay, a time scale of 0 becomes 1. Otherwise it becomes 0 unless the level failed or the
+    /// sound is back on (a resume came during the delay).
     /// </summary>
     IEnumerator waitTime(float time, bool failed, bool finished)
     {
@@ -266,7 +268,7 @@ public class controlScript : MonoBehaviour
             yield return new WaitForSeconds(time);
             if (Time.timeScale == 0)
                 Time.timeScale = 1;
-            else if(!failed)
+            else if(!failed && AudioListener.pause)
                 Time.timeScale = 0;
 
             if (failed)

@@ -244,6 +244,8 @@ public class JobTests
         Assert.False(AudioListener.pause);
         Assert.True(Hud.IsPlaying("pauseDownAnimation"));
         Assert.All(GameObject.FindGameObjectsWithTag("controlButton"), button => Assert.True(button.GetComponent<Button>().interactable));
+        Run("press pauseBtn", "wait 0.4", "press pauseResumeBtn", "wait 1");
+        Assert.Equal(1, Time.timeScale);
     }
 
     [Fact]
