@@ -50,6 +50,9 @@ public class TouchSteering : MonoBehaviour
     void Start()
     {
         myTransform = transform;
+        // A MAX_ROTATION set in the inspector arrives after the constructor, so the factor is taken
+        // again here.
+        ONE_UPON_MAX_ROTATION = 1f / MAX_ROTATION;
 
         // Steering is sampled every 1/30 s after a 0.1 s delay, so the step size and the return
         // rate do not depend on frame rate.
