@@ -69,13 +69,11 @@ public class TouchSteering : MonoBehaviour
 	{
 
         RaycastHit hitInfo = new RaycastHit();
-        Touch tempTouch = new Touch();
 
         TouchInfos infos = isGameObjectTouched(name);
         if (infos.isTouched)
         {
             hitInfo = infos.hitInfo;
-            tempTouch = infos.touchInfo;
 
             // Touches within 0.02 units of the centre are ignored.
             if (Vector3.Distance(hitInfo.point, myTransform.position) > 0.02f)
@@ -139,12 +137,9 @@ public class TouchSteering : MonoBehaviour
     /// </summary>
     public virtual TouchInfos isGameObjectTouched(string objName)
     {
-        int touchCount = Input.touchCount;
-
         foreach (Touch t in Input.touches)
         {
-            Vector2 ScreenPos = t.position;
-            Ray ray = camToUse.ScreenPointToRay(ScreenPos);
+            Ray ray = camToUse.ScreenPointToRay(t.position);
 
             RaycastHit hitInfo = new RaycastHit();
 

@@ -17,8 +17,6 @@ public class WheelAlignmentScript : MonoBehaviour
 
     void FixedUpdate()
     {
-        RaycastHit wheelHit = new RaycastHit();
-        Vector3 ColliderCenterPoint = CorrespondingCollider.transform.TransformPoint(CorrespondingCollider.center);
         transform.rotation = CorrespondingCollider.transform.rotation * Quaternion.Euler(RotationValue, CorrespondingCollider.steerAngle, wheelRotation);
         // rpm × 360 / 60 gives degrees per second, hence the factor 6. At 100 rpm the wheel adds
         // 600 degrees a second.

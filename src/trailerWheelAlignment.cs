@@ -20,8 +20,6 @@ public class trailerWheelAlignment : MonoBehaviour
 
     void FixedUpdate()
     {
-        RaycastHit wheelHit = new RaycastHit();
-        Vector3 ColliderCenterPoint = CorrespondingCollider.transform.TransformPoint(CorrespondingCollider.center);
         transform.rotation = CorrespondingCollider.transform.rotation * Quaternion.Euler(rotationValue, CorrespondingCollider.steerAngle, wheelRotation);
         // The factor 6 turns rpm into degrees per second (360 / 60), so 50 rpm adds 300 degrees a
         // second.

@@ -10,8 +10,6 @@ public class wheelBoardAlignment : MonoBehaviour
 
     void FixedUpdate()
     {
-        RaycastHit wheelHit = new RaycastHit();
-        Vector3 ColliderCenterPoint = CorrespondingCollider.transform.TransformPoint(CorrespondingCollider.center);
         // Only rotation and steer angle are copied. RotationValue is never advanced here, so the
         // mesh does not spin.
         transform.rotation = CorrespondingCollider.transform.rotation * Quaternion.Euler(RotationValue, CorrespondingCollider.steerAngle, wheelRotation);

@@ -131,7 +131,7 @@ namespace UnityEngine
 
         public Vector3 position
         {
-            get => parent == null ? localPosition : parent.TransformPoint(localPosition);
+            get => parent == null ? localPosition : parent.position + parent.rotation * localPosition;
             set => localPosition = parent == null ? value : N.Vector3.Transform(value - parent.position, N.Quaternion.Inverse(parent.rotation.q));
         }
 
@@ -142,8 +142,6 @@ namespace UnityEngine
         }
 
         public Vector3 eulerAngles { set => rotation = Quaternion.Euler(value.x, value.y, value.z); }
-
-        public Vector3 TransformPoint(Vector3 point) => position + rotation * point;
     }
 
     // Orthographic along +z: one screen unit is one world unit from the camera's position.
@@ -199,7 +197,6 @@ namespace UnityEngine
     // Holds what the scripts set and read; rpm changes only where a test sets it.
     public class WheelCollider : Collider
     {
-        public Vector3 center;
         public float steerAngle, motorTorque, brakeTorque, rpm;
     }
 
@@ -281,7 +278,6 @@ namespace UnityEngine
     public static class Input
     {
         public static Touch[] touches = new Touch[0];
-        public static int touchCount => touches.Length;
     }
 
     public static class Time
