@@ -30,14 +30,14 @@ public class attachTrailer : MonoBehaviour {
             trailerJoint = gameObject.AddComponent<CharacterJoint>();
             trailerJoint.connectedBody = trailerModel.GetComponent<Rigidbody>();
             trailerJoint.connectedAnchor = attachPointTrailer.transform.position;
-            var a = trailerJoint.swing1Limit;
+            var swing1 = trailerJoint.swing1Limit;
             // A 177 degree limit on both swing axes lets the trailer pivot almost freely.
-            var swing1Value = a.limit = 177;
-            trailerJoint.swing1Limit = a;
+            swing1.limit = 177;
+            trailerJoint.swing1Limit = swing1;
 
-            var b = trailerJoint.swing2Limit;
-            var swing2Value = b.limit = 177;
-            trailerJoint.swing2Limit = b;
+            var swing2 = trailerJoint.swing2Limit;
+            swing2.limit = 177;
+            trailerJoint.swing2Limit = swing2;
 
             GetComponent<AudioSource>().PlayOneShot(GetComponent<AudioSource>().clip, 1f);
             // The camera target moves 11 units back and the camera zooms out to 18–20 for the
