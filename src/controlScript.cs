@@ -228,7 +228,7 @@ public class controlScript : MonoBehaviour
 
     public void nextBtn()
     {
-        SceneManager.LoadScene((string)parkingScript.nextLevelName);
+        SceneManager.LoadScene(parkingScript.nextLevelName);
     }
 
     public void fireFailed()
@@ -325,7 +325,7 @@ public class controlScript : MonoBehaviour
         if (result == ShowResult.Finished)
         {
             PlayerPrefs.SetInt(parkingScript.nextLevelName, 1);
-            SceneManager.LoadScene((string)parkingScript.nextLevelName);
+            SceneManager.LoadScene(parkingScript.nextLevelName);
         }
     }
 
