@@ -11,16 +11,16 @@ public class TouchInfos
     public RaycastHit hitInfo;
     public Touch touchInfo;
 
-    public TouchInfos(bool b, RaycastHit h, Touch t)
+    public TouchInfos(bool isTouched, RaycastHit hitInfo, Touch touchInfo)
     {
-        this.isTouched = b;
-        this.hitInfo = h;
-        this.touchInfo = t;
+        this.isTouched = isTouched;
+        this.hitInfo = hitInfo;
+        this.touchInfo = touchInfo;
     }
 
-    public TouchInfos(bool b)
+    public TouchInfos(bool isTouched)
     {
-        this.isTouched = b;
+        this.isTouched = isTouched;
     }
 }
 
